@@ -1,0 +1,76 @@
+using System.Web;
+
+namespace OneDrive.Utilities
+{
+    internal static class Endpoints
+    {
+        
+        #region Endpoints
+
+        /// <summary>
+        /// The common tenant accepts both personal and work or school accounts.
+        /// </summary>
+        private const string AuthenticationEndpoint = "https://login.microsoftonline.com/common/v2.0";
+
+        /// <summary>
+        /// The redirect_uri must match the prefix that LoginWindow.OnNavigating watches for, or the
+        /// code is never captured.
+        /// </summary>
+        public static readonly string LoginUrl = $"{AuthenticationEndpoint}/authorize?" +
+                                          $"client_id=YOUR_CLIENT_ID&" +
+                                          $"response_type=code&" +
+                                          $"redirect_uri=https://localhost:44315/&" +
+                                          $"response_mode=query&" +
+                                          $"prompt=consent";
+
+        public const string CurrentUserEndpoint = "https://graph.microsoft.com/v1.0/me";
+
+        public const string RootDriveEndpoint = "https://graph.microsoft.com/v1.0/me/drive/root";
+
+        public static string DriveChildrenByIdEndpoint(string id)
+        {
+            return $"https://graph.microsoft.com/v1.0/me/drive/items/{id}/children";
+        }
+
+        public static string DriveFileByIdEndpoint(string id)
+        {
+            return $"https://graph.microsoft.com/v1.0/me/drive/items/{id}";
+        }
+
+        /// <summary>
+        /// The item:/path: form addresses a child by name under a folder id. fileName is not
+        /// escaped here.
+        /// </summary>
+        public static string DriveFileByNameEndpoint(string folderId, string fileName)
+        {
+            return $"https://graph.microsoft.com/v1.0/me/drive/items/{folderId}:/{fileName}";
+        }
+
+        public static string DriveFolderByPath(string folderPath)
+        {
+            return $"https://graph.microsoft.com/v1.0/me/drive/root:/{folderPath}";
+        }
+
+        public static string CreateRootFolder => "https://graph.microsoft.com/v1.0/me/drive/root/children";
+
+        /// <summary>
+        /// Returns an uploadUrl that Uploader sends its byte-range PUT requests to.
+        /// </summary>
+        public static string CreateUploadSessionEndpoint(string folderId, string fileName)
+        {
+            return $"https://graph.microsoft.com/v1.0/me/drive/items/{folderId}:/{fileName}:/createUploadSession";
+        }
+
+        public static string GetCreateLinkEndpoint(string itemId)
+        {
+            return $"https://graph.microsoft.com/v1.0/me/drive/items/{itemId}/createLink";
+        }
+
+        public static string DownloadFileEndpoint(string id)
+        {
+            return $"https://graph.microsoft.com/v1.0/me/drive/items/{id}/content";
+        }
+
+        #endregion
+    }
+}
