@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace RecorderUI;
+
+public interface IScreenProvider
+{
+    List<ScreenInfo> AllScreens { get; }
+}

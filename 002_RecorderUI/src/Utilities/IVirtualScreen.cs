@@ -1,0 +1,9 @@
+using System.Windows;
+
+namespace RecorderUI.Utilities
+{
+	public interface IVirtualScreen
+	{
+		Rect GetRect();
+	}
+}
