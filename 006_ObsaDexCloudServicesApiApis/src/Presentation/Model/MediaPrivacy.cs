@@ -1,0 +1,9 @@
+namespace ObsaDex.CloudServices.Api.Apis.Presentation.Model
+{
+    public enum MediaPrivacy
+    {
+        Private,
+        Unlisted,
+        Public
+    }
+}

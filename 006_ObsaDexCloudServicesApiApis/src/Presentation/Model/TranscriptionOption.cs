@@ -1,0 +1,8 @@
+namespace ObsaDex.CloudServices.Api.Apis.Presentation.Model
+{
+    public enum TranscriptionOption
+    {
+        None,
+        Automatic
+    }
+}
