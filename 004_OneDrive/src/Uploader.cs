@@ -43,12 +43,11 @@ namespace OneDrive
             {
                 var json = JObject.Parse(result);
                 uploadUrl = json["uploadUrl"].Value<string>();
-                // Reads the whole file into memory. PrepareOutputAsync limits this to 10 GiB.
-                var data = File.ReadAllBytes(filePath);
-                var numBytes = data.Length;
-                var totalReadBytes = 0;
+                // Reads the file a chunk at a time, as PrepareOutputAsync lets files of up to 10 GiB through.
+                var numBytes = new FileInfo(filePath).Length;
+                var totalReadBytes = 0L;
 
-                using (var stream = new MemoryStream(data))
+                using (var stream = File.OpenRead(filePath))
                 {
                     // For example, 25 MiB gives ceil(25/10) = 3 chunks: 10, 10 and 5 MiB.
                     int numChunks = (int)Math.Ceiling(stream.Length / (double)ChunkSize);
@@ -110,7 +109,7 @@ namespace OneDrive
                                 OutputLocations = new List<string> { url },
                                 OpenOutputDestinationAction = () =>
                                 {
-                                    System.Diagnostics.Process.Start(url);
+                                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(url) { UseShellExecute = true });
                                 }
                             };
                         }

@@ -10,18 +10,30 @@ namespace OneDrive.Utilities
         /// <summary>
         /// The common tenant accepts both personal and work or school accounts.
         /// </summary>
-        private const string AuthenticationEndpoint = "https://login.microsoftonline.com/common/v2.0";
+        private const string AuthenticationEndpoint = "https://login.microsoftonline.com/common/oauth2/v2.0";
+
+        public const string ClientId = "YOUR_CLIENT_ID";
 
         /// <summary>
         /// The redirect_uri must match the prefix that LoginWindow.OnNavigating watches for, or the
         /// code is never captured.
         /// </summary>
+        public const string RedirectUri = "https://localhost:44315/";
+
+        /// <summary>
+        /// offline_access brings the refresh token; User.Read the e-mail; Files.ReadWrite the drive.
+        /// </summary>
+        public const string Scope = "offline_access User.Read Files.ReadWrite";
+
         public static readonly string LoginUrl = $"{AuthenticationEndpoint}/authorize?" +
-                                          $"client_id=YOUR_CLIENT_ID&" +
+                                          $"client_id={ClientId}&" +
                                           $"response_type=code&" +
-                                          $"redirect_uri=https://localhost:44315/&" +
+                                          $"redirect_uri={RedirectUri}&" +
+                                          $"scope={HttpUtility.UrlEncode(Scope)}&" +
                                           $"response_mode=query&" +
                                           $"prompt=consent";
+
+        public const string TokenEndpoint = $"{AuthenticationEndpoint}/token";
 
         public const string CurrentUserEndpoint = "https://graph.microsoft.com/v1.0/me";
 

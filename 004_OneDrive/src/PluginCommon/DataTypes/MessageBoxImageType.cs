@@ -1,0 +1,11 @@
+namespace PluginCommon.DataTypes
+{
+    /// <summary>
+    /// The icon a plug-in message box shows.
+    /// </summary>
+    public enum MessageBoxImageType
+    {
+        Exclamation,
+        Error
+    }
+}
