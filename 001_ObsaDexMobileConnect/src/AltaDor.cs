@@ -13,7 +13,6 @@ using System.Web.Http.Controllers;
 using System.Web.Http.Dispatcher;
 using System.Web.Http.Filters;
 using System.Web.Http.SelfHost;
-using System.Web.Http.SelfHost.Channels;
 using System.ServiceModel;
 using System.Threading.Tasks;
 using ZXing;

@@ -15,7 +15,6 @@ using System.Web.Http.Controllers;
 using System.Web.Http.Dispatcher;
 using System.Web.Http.Filters;
 using System.Web.Http.SelfHost;
-using System.Web.Http.SelfHost.Channels;
 using ObsaDex.MobileConnect.HttpServer.Controllers;
 
 namespace ObsaDex.MobileConnect.HttpServer
