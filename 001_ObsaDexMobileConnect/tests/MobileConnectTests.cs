@@ -163,6 +163,13 @@ namespace ObsaDex.MobileConnect.Tests
 			Assert.Equal("t-1", complete.TransferId);
 			Assert.Equal(Path.Combine(_server.Directory, "received-photo.jpg"), complete.FilePath);
 			Assert.Equal(photo, File.ReadAllBytes(complete.FilePath));
+
+			// An empty upload of the same name replaces it with an empty file.
+			response = await _server.Client.SendAsync(Upload("photo.jpg", "t-5", new ByteArrayContent(new byte[0])));
+
+			Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+			Assert.Equal(new[] { "TransferStarted", "FileComplete" }, new[] { Next().Item1, Next().Item1 });
+			Assert.Empty(File.ReadAllBytes(complete.FilePath));
 		}
 
 		[Fact]

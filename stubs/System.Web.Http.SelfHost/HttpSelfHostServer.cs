@@ -149,12 +149,11 @@ namespace System.Web.Http.SelfHost
 		private static HttpRequestMessage CreateRequest(HttpListenerRequest listenerRequest)
 		{
 			var request = new HttpRequestMessage(new HttpMethod(listenerRequest.HttpMethod), listenerRequest.Url);
-			if (listenerRequest.HasEntityBody)
-			{
-				request.Content = new StreamContent(listenerRequest.ContentLength64 > 0
+			// Every request has a content, empty when there is no body.
+			request.Content = new StreamContent(!listenerRequest.HasEntityBody ? Stream.Null
+				: listenerRequest.ContentLength64 > 0
 					? new RequestBodyStream(listenerRequest.InputStream, listenerRequest.ContentLength64)
 					: listenerRequest.InputStream);
-			}
 
 			foreach (string name in listenerRequest.Headers.AllKeys)
 			{

@@ -156,7 +156,7 @@ namespace ObsaDex.MobileConnect.HttpServer.Controllers
 			}
 			catch (Exception e) when (stream == null || !stream.IsCanceled)
 			{
-				if (filePath != null && _fileSystem.FileExists(filePath))
+				if (stream != null && _fileSystem.FileExists(filePath))
 				{
 					_fileSystem.DeleteFile(filePath);
 				}
