@@ -43,7 +43,7 @@ public class PipPositioningBehavior : Behavior<Window>
         }
 
         var position = PositionHelper.GetPosition(Selection, Placement, PipScale, AspectRatio);
-        var sizeChanges = position.Width != AssociatedObject.ActualWidth || position.Height != AssociatedObject.ActualHeight;
+        var sizeChanges = position.Width != AssociatedObject.Width || position.Height != AssociatedObject.Height;
 
         Resizing = sizeChanges;
         AssociatedObject.Left = position.Left;
