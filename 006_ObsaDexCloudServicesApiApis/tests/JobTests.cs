@@ -135,6 +135,9 @@ namespace ObsaDex.CloudServices.Api.Apis.Tests
 
             Assert.True(await profiles.DeleteProfileAsync(read));
             Assert.False(await profiles.DeleteProfileAsync(id, "work"));
+            await profiles.UpsertProfileAsync(new UserProfile(id, "work") { Data = { ["name"] = new ProfileItem("Cid") } });
+            Assert.Equal("Cid", (await profiles.GetProfileAsync(id, "work")).Data["name"].RawValue);
+            await Assert.ThrowsAsync<ProfileNotFoundException>(() => profiles.GetProfilesAsync("WL_99999999999999999999"));
         }
 
         [Fact]

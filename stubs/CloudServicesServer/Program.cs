@@ -1,8 +1,8 @@
 // Stands in for the cloud services that ObsaDex.CloudServices.Api.Apis calls (assets and collections,
 // users, instance information, folders, groups, media, profiles, survey responses): exactly the routes
 // those clients use, with their status codes, data kept in memory. What no call creates (instance
-// information, groups with their members, survey responses) is read at start from the JSON file named
-// on the command line. The bearer token is the caller's ObsaDex ID; "me" in a route means it.
+// information, whether users can create, groups with their members, survey responses) is read at
+// start from the JSON file named on the command line. The bearer token is the caller's ObsaDex ID; "me" in a route means it.
 // Start (dotnet run starts it in this folder): dotnet run --project stubs/CloudServicesServer -- --urls http://127.0.0.1:5080 sample-data.json
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -93,7 +93,7 @@ app.MapPost("/api/v1/user", (HttpContext context, ProvisionRequest request) =>
 });
 app.MapGet("/api/v1/user/profile", (HttpContext context) =>
     users.GetValueOrDefault(Id(context, "me")) is { } user
-        ? Results.Ok(new { user.ObsaDexId, user.EmailAddress, user.DisplayName, UserCanCreate = true })
+        ? Results.Ok(new { user.ObsaDexId, user.EmailAddress, user.DisplayName, seed.UserCanCreate })
         : Results.NotFound("user is not provisioned"));
 app.MapGet("/api/v1/instanceinformation", () => Results.Ok(seed.InstanceInformation));
 
@@ -217,14 +217,18 @@ app.MapGet("/api/v1/profiles/{id}/{name}", (HttpContext context, string id, stri
 });
 app.MapPatch("/api/v1/profiles/{id}/{name}", (HttpContext context, string id, string name, Dictionary<string, JsonNode?> items) =>
 {
-    if (Profile(Id(context, id), name) is not { } stored) return Results.NotFound($"no profile {name}");
-    foreach (var (key, value) in items) stored[key] = value;
+    id = Id(context, id);
+    if (Profile(id, name) is not { } stored) (profiles.TryGetValue(id, out var named) ? named : profiles[id] = new())[name] = items;
+    else foreach (var (key, value) in items) stored[key] = value;
     return Results.NoContent();
 });
 app.MapDelete("/api/v1/profiles/{id}/{name}", (HttpContext context, string id, string name) =>
     profiles.GetValueOrDefault(Id(context, id))?.Remove(name) == true ? Results.NoContent() : Results.NotFound($"no profile {name}"));
 app.MapGet("/api/v1/profiles/{id}", (HttpContext context, string id, [FromQuery(Name = "profiles")] string? names, string? keys) =>
-    Results.Ok(ProfileSet(Id(context, id), names, keys)));
+{
+    id = Id(context, id);
+    return Results.Ok(users.ContainsKey(id) || profiles.ContainsKey(id) ? ProfileSet(id, names, keys) : new JsonArray());
+});
 app.MapPost("/api/v1/profiles", (HttpContext context, ProfileQuery query) =>
 {
     IEnumerable<string?> ids;
@@ -249,6 +253,7 @@ app.Run();
 class Seed
 {
     public JsonObject? InstanceInformation { get; set; }
+    public bool UserCanCreate { get; set; }
     public List<Group> Groups { get; set; } = new();
     public Dictionary<string, List<JsonObject>> Surveys { get; set; } = new();
 }

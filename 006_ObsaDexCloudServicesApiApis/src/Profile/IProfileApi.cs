@@ -44,7 +44,7 @@ namespace ObsaDex.CloudServices.Api.Apis.Profile
 			IEnumerable<string> profileNames = null, IEnumerable<string> keys = null);
 
 		/// <summary>
-		///     Merges the profile's data into the stored profile.
+		///     Merges the profile's data into the stored profile, or stores the profile when the user does not have it yet.
 		/// </summary>
 		Task UpsertProfileAsync(UserProfile userProfile);
 
