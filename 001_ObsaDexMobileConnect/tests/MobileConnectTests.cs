@@ -77,7 +77,6 @@ namespace ObsaDex.MobileConnect.Tests
 
 	public class MobileConnectTests : IClassFixture<ServerFixture>
 	{
-		private const string Timestamp = "1700000000";
 		private readonly ServerFixture _server;
 
 		public MobileConnectTests(ServerFixture server)
@@ -129,13 +128,15 @@ namespace ObsaDex.MobileConnect.Tests
 		}
 
 		[Theory]
-		[InlineData("0badc0de", Timestamp, null)]
+		[InlineData("0badc0de", 0L, null)]
 		[InlineData(null, null, null)]
-		[InlineData(null, Timestamp, "00000000-0000-0000-0000-000000000000")]
-		public async Task UnauthorizedCallsAreRefused(string signature, string timestamp, string qrId)
+		[InlineData(null, 0L, "00000000-0000-0000-0000-000000000000")]
+		[InlineData(null, 3600L, null)] // a signature seen an hour ago, sent again
+		public async Task UnauthorizedCallsAreRefused(string signature, long? age, string qrId)
 		{
+			string timestamp = age == null ? null : (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - age).ToString();
 			var request = new HttpRequestMessage(HttpMethod.Post, Url("v1/handshake")) { Content = new ByteArrayContent(new byte[0]) };
-			request.Headers.Authorization = new AuthenticationHeaderValue("ConnectAuth", signature ?? Sign(Timestamp));
+			request.Headers.Authorization = new AuthenticationHeaderValue("ConnectAuth", signature ?? Sign(timestamp ?? Now()));
 			if (timestamp != null)
 			{
 				request.Headers.Add("X-Request-Timestamp", timestamp);
@@ -252,6 +253,11 @@ namespace ObsaDex.MobileConnect.Tests
 			return "https://127.0.0.1:" + ServerFixture.Port + "/solvofen/" + path;
 		}
 
+		private static string Now()
+		{
+			return DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString();
+		}
+
 		private static string Sign(string timestamp)
 		{
 			using (var sha = SHA512.Create())
@@ -264,8 +270,9 @@ namespace ObsaDex.MobileConnect.Tests
 		private HttpRequestMessage Signed(HttpMethod method, string path, HttpContent content = null, string transferId = null)
 		{
 			var request = new HttpRequestMessage(method, Url(path)) { Content = content };
-			request.Headers.Authorization = new AuthenticationHeaderValue("ConnectAuth", Sign(Timestamp));
-			request.Headers.Add("X-Request-Timestamp", Timestamp);
+			string timestamp = Now();
+			request.Headers.Authorization = new AuthenticationHeaderValue("ConnectAuth", Sign(timestamp));
+			request.Headers.Add("X-Request-Timestamp", timestamp);
 			request.Headers.Add("X-QRCode-Id", _server.QrId);
 			if (transferId != null)
 			{

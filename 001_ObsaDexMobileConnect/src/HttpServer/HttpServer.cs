@@ -21,12 +21,14 @@ namespace ObsaDex.MobileConnect.HttpServer
 {
 	/// <summary>
 	/// This class handles the validation of an HTTP call's signature.
-	/// Right now, it's very basic - it just makes sure that the signature
+	/// It makes sure that the timestamp (Unix seconds) is within five minutes of the server's clock,
+	/// so that a captured signature can't be sent again later, and that the signature
 	/// is valid from the server's persepective for that timestamp.
 	/// </summary>
 	public class CallSignature : ICallSignature
 	{
 		private const string _secretKey = "SECRET_KEY_PLACEHOLDER";
+		private const long _maxTimestampSkewSeconds = 300;
 
 		public bool IsValid(string signature, string requestTimestamp)
 		{
@@ -35,8 +37,21 @@ namespace ObsaDex.MobileConnect.HttpServer
 				return false;
 			}
 
+			long seconds;
+			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			if (!long.TryParse(requestTimestamp, out seconds) || seconds < now - _maxTimestampSkewSeconds || seconds > now + _maxTimestampSkewSeconds)
+			{
+				return false;
+			}
+
 			string index = CalculateSignature(requestTimestamp);
-			return signature == index;
+			// Compared in constant time, so the response time tells nothing of how much of it matched.
+			int difference = signature.Length ^ index.Length;
+			for (int i = 0; i < signature.Length && i < index.Length; i++)
+			{
+				difference |= signature[i] ^ index[i];
+			}
+			return difference == 0;
 		}
 
 		private static string CalculateSignature(string requestTimestamp)
