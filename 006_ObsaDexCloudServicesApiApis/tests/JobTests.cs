@@ -59,6 +59,10 @@ namespace ObsaDex.CloudServices.Api.Apis.Tests
             Assert.Equal(root.Hash, top.ParentFolder.Hash);
             Assert.Equal("top", Assert.Single(root.SubFolders).Name);
             Assert.Equal(("sub", top.Hash), (sub.Name, sub.ParentFolder.Hash));
+            // A copy with the same lists in new instances equals the root and finds it in a set.
+            var copy = new FolderDto(root) { SubFolders = root.SubFolders.ToList(), Media = root.Media.ToList() };
+            Assert.Equal(1, copy.SubFolderCount);
+            Assert.Contains(copy, new HashSet<FolderDto> { root });
         }
 
         [Fact]
@@ -109,7 +113,9 @@ namespace ObsaDex.CloudServices.Api.Apis.Tests
             await assets.CreateAssetAsync(new CreateAssetRequest { CollectionName = "docs", Name = "other", Content = "x" });
             Assert.Equal("hi", (await assets.GetAssetAsync("docs", readme.Key)).Content);
             Assert.Equal("readme", Assert.Single(await assets.GetAssetsInCollectionAsync("docs", "read")).Name);
-            Assert.Equal(2, (await assets.GetAssetsInCollectionAsync("docs", " ")).Count);
+            await assets.CreateAssetAsync(new CreateAssetRequest { CollectionName = "docs", Name = "r&d+q#1", Content = "x" });
+            Assert.Equal("r&d+q#1", Assert.Single(await assets.GetAssetsInCollectionAsync("docs", "r&d+q#1")).Name);
+            Assert.Equal(3, (await assets.GetAssetsInCollectionAsync("docs", " ")).Count);
             await assets.DeleteAssetAsync("docs", readme.Key);
             await Assert.ThrowsAsync<ResourceDoesNotExistException>(() => assets.GetAssetAsync("docs", readme.Key));
         }

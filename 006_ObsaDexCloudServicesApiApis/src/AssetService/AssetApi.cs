@@ -66,10 +66,10 @@ namespace ObsaDex.CloudServices.Api.Apis.AssetService
             }
 
             var requestUrl = "assets/" + collectionName;
-            // A null or blank filter sends no query string at all.
+            // A null or blank filter sends no query string at all; any other is escaped whole.
             if (!string.IsNullOrWhiteSpace(filter))
             {
-                requestUrl = requestUrl + "?filter=" + filter;
+                requestUrl = requestUrl + "?filter=" + Uri.EscapeDataString(filter);
             }
 
             var url = new Uri(_baseApiUrl, requestUrl);

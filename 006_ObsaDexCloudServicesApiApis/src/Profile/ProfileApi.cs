@@ -58,10 +58,12 @@ namespace ObsaDex.CloudServices.Api.Apis.Profile
 			// Array items are therefore sent as JSON arrays, not as their raw text.
 			var requestBody = JsonConvert.DeserializeObject<Dictionary<string, object>>(userProfile.DataAsJson());
 
-			await _httpClient
+			using (await _httpClient
 				.ExecuteRequestAsync(fullUrl, HttpMethod.Post, requestBody,
 					_accessTokenProvider, translateException: TranslateException)
-				.ConfigureAwait(false);
+				.ConfigureAwait(false))
+			{
+			}
 		}
 
 		/// <inheritdoc />
@@ -270,8 +272,10 @@ namespace ObsaDex.CloudServices.Api.Apis.Profile
 			// .NET Standard 2.0 has no HttpMethod.Patch, so the method is built by name.
 			var httpMethod = new HttpMethod("PATCH");
 
-			await _httpClient.ExecuteRequestAsync(fullUrl, httpMethod, requestBody,
-				_accessTokenProvider, translateException: TranslateException).ConfigureAwait(false);
+			using (await _httpClient.ExecuteRequestAsync(fullUrl, httpMethod, requestBody,
+				_accessTokenProvider, translateException: TranslateException).ConfigureAwait(false))
+			{
+			}
 		}
 
 		/// <inheritdoc />
@@ -287,13 +291,15 @@ namespace ObsaDex.CloudServices.Api.Apis.Profile
 			var fullUrl = new Uri(_profileApiBaseUrl, $"profiles/{obsaDexId}/{profileName}");
 			try
 			{
-				await _httpClient.ExecuteRequestAsync(
+				using (await _httpClient.ExecuteRequestAsync(
 					fullUrl,
 					HttpMethod.Delete,
 					null,
 					_accessTokenProvider,
-					translateException: TranslateException).ConfigureAwait(false);
-				return true;
+					translateException: TranslateException).ConfigureAwait(false))
+				{
+					return true;
+				}
 			}
 			catch (ProfileNotFoundException)
 			{

@@ -23,6 +23,8 @@ namespace ObsaDex.CloudServices.Api.Apis.Presentation.Model
             ParentFolder = baseFolderDto?.ParentFolder;
             Hash = baseFolderDto?.Hash;
             Name = baseFolderDto?.Name;
+            SubFolderCount = baseFolderDto?.SubFolderCount ?? 0;
+            MediaCount = baseFolderDto?.MediaCount ?? 0;
         }
 
         public BaseUserDto Owner { get; set; }

@@ -67,9 +67,10 @@ namespace ObsaDex.CloudServices.Api.Apis.Presentation.Model
         {
             unchecked
             {
+                // Equals compares the lists by content, so only their counts are hashed.
                 var hashCode = base.GetHashCode();
-                hashCode = (hashCode * 397) ^ (SubFolders?.GetHashCode() ?? 0);
-                hashCode = (hashCode * 397) ^ (Media?.GetHashCode() ?? 0);
+                hashCode = (hashCode * 397) ^ (SubFolders?.Count ?? 0);
+                hashCode = (hashCode * 397) ^ (Media?.Count ?? 0);
                 return hashCode;
             }
         }
