@@ -285,7 +285,11 @@ public class HudWindowWrapper : IHudWindow
         double width = window.ActualWidth * scale;
         double height = window.ActualHeight * scale;
         IntPtr hRegion = NativeMethods.CreateRoundRectRgn(offset, offset, (int)width - offset, (int)height - offset, ellipse, ellipse);
-        // After SetWindowRgn succeeds the system owns the region, so it is not deleted here.
-        NativeMethods.SetWindowRgn(handle, hRegion, forceRepaint: true);
+        // After SetWindowRgn succeeds the system owns the region; when it fails (the window is gone)
+        // the region is deleted here.
+        if (NativeMethods.SetWindowRgn(handle, hRegion, forceRepaint: true) == 0)
+        {
+            NativeMethods.DeleteObject(hRegion);
+        }
     }
 }

@@ -52,12 +52,13 @@ public partial class RecordingControls : UserControl
             _popupInitiallyPlaced = true;
         }
 
-        // Example: a 400x300 target and a 200x100 popup give an offset of (100,100).
+        // Example: a 400x300 target and a 200x100 popup give an offset of (100,100); a larger popup
+        // gets a negative offset.
         var desiredOffset = new Point
         {
             // Center the popup over the target
-            X = Math.Abs(targetsize.Width - popupsize.Width) / 2.0,
-            Y = Math.Abs(targetsize.Height - popupsize.Height) / 2.0
+            X = (targetsize.Width - popupsize.Width) / 2.0,
+            Y = (targetsize.Height - popupsize.Height) / 2.0
         };
 
         return new CustomPopupPlacement[]

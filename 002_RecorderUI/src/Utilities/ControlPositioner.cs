@@ -490,7 +490,7 @@ namespace RecorderUI.Utilities
 			else
 			{
 				// Bottom-aligns the secondary with the primary hud placed below the selection.
-				idealSecondaryPoint.Y = selectRectOnScreen.Bottom + sizeOfControlOnRecordingMonitor.Height - sizeOfSecondaryControlOnRecordingMonitor.Height;
+				idealSecondaryPoint.Y = selectRectOnScreen.Bottom + padding + sizeOfControlOnRecordingMonitor.Height - sizeOfSecondaryControlOnRecordingMonitor.Height;
 				idealSecondaryPoint.X = PositionSecondaryOnCornerIfPossible(sizeOfSecondaryControlOnRecordingMonitor, maxAreaScreenBounds, selectRectOnScreen, idealPoint, sizeOfControlOnRecordingMonitor, screenDrawSelectRectHorizontalPadding, screenDrawHudHorizontalPadding, padding);
 			}
 
