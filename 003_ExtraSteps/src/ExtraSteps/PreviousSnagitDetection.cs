@@ -85,7 +85,7 @@ namespace ExtraSteps
             {
                 if (CheckForUninstallString(productCode))
                 {
-                    var process = new Process()
+                    using (var process = new Process()
                     {
                         StartInfo =
                         {
@@ -94,17 +94,18 @@ namespace ExtraSteps
                             UseShellExecute = false,
                             Verb = "runas"
                         }
-                    };
-
-                    process.Start();
-                    // Waiting makes the removals run one after another and makes ExitCode
-                    // readable.
-                    process.WaitForExit();
-                    // Any nonzero code counts as failure, including codes that only ask for a
-                    // restart.
-                    if (process.ExitCode != 0)
+                    })
                     {
-                        return false;
+                        process.Start();
+                        // Waiting makes the removals run one after another and makes ExitCode
+                        // readable.
+                        process.WaitForExit();
+                        // Any nonzero code counts as failure, including codes that only ask for a
+                        // restart.
+                        if (process.ExitCode != 0)
+                        {
+                            return false;
+                        }
                     }
                 }
             }
