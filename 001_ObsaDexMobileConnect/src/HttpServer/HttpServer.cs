@@ -44,12 +44,12 @@ namespace ObsaDex.MobileConnect.HttpServer
 				return false;
 			}
 
-			string index = CalculateSignature(requestTimestamp);
+			string expectedSignature = CalculateSignature(requestTimestamp);
 			// Compared in constant time, so the response time tells nothing of how much of it matched.
-			int difference = signature.Length ^ index.Length;
-			for (int i = 0; i < signature.Length && i < index.Length; i++)
+			int difference = signature.Length ^ expectedSignature.Length;
+			for (int i = 0; i < signature.Length && i < expectedSignature.Length; i++)
 			{
-				difference |= signature[i] ^ index[i];
+				difference |= signature[i] ^ expectedSignature[i];
 			}
 			return difference == 0;
 		}
