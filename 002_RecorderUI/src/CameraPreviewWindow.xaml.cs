@@ -10,12 +10,12 @@ using MouseButtonEventHandler = System.Windows.Input.MouseButtonEventHandler;
 
 namespace RecorderUI;
 
+/// <summary>
+/// Borderless, topmost webcam preview that hosts a native preview window. Placement, scale and
+/// aspect are delegated to the attached PipPositioningBehavior.
+/// </summary>
 public partial class CameraPreviewWindow : Window, ICameraPreviewWindow, INotifyPropertyChanged, IDisposable
 {
-    /// <summary>
-    /// Borderless, topmost webcam preview that hosts a native preview window. Placement, scale and
-    /// aspect are delegated to the attached PipPositioningBehavior.
-    /// </summary>
     public event EventHandler? PlacementChanged;
     public event EventHandler? ResizeCompleted;
 
@@ -110,7 +110,7 @@ public partial class CameraPreviewWindow : Window, ICameraPreviewWindow, INotify
         base.Close();
     }
 
-    private void OnClosing(object? sender, System.ComponentModel.CancelEventArgs e)
+    private void OnClosing(object? sender, CancelEventArgs e)
     {
         e.Cancel = _keepOpen;
     }

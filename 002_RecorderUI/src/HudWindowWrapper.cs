@@ -96,8 +96,8 @@ public class HudWindowWrapper : IHudWindow
         _hudWindow.Owner = owner ?? _hudWindow.Owner;
         _hudWindow.Visibility = Visibility.Visible;
 
-        _hudWindow?.Show();
-        _hudWindow?.Activate();
+        _hudWindow.Show();
+        _hudWindow.Activate();
     }
 
     public void Hide()
@@ -265,7 +265,7 @@ public class HudWindowWrapper : IHudWindow
         // burst of resizes therefore ends with a mask for the final size.
         if (DateTime.Now - _lastRegionUpdate < TimeSpan.FromMilliseconds(500))
         {
-            await System.Threading.Tasks.Task.Delay(500);
+            await Task.Delay(500);
         }
 
         _lastRegionUpdate = DateTime.Now;
@@ -274,7 +274,7 @@ public class HudWindowWrapper : IHudWindow
         var source = PresentationSource.FromVisual(window);
         if (source != null)
         {
-            scale = source?.CompositionTarget?.TransformToDevice.M11 ?? 1;
+            scale = source.CompositionTarget?.TransformToDevice.M11 ?? 1;
         }
 
         // Example at 150% scaling: offset 22, corner 30 (mini 18). A 400x200 window is 600x300

@@ -23,7 +23,7 @@ public partial class RecordingControls : UserControl
         DialogPopup.CustomPopupPlacementCallback += PlaceDialogPopup;
     }
 
-    private CustomPopupPlacement[]? PlaceDialogPopup(Size popupsize, Size targetsize, Point offset)
+    private CustomPopupPlacement[]? PlaceDialogPopup(Size popupSize, Size targetSize, Point offset)
     {
         // Calculate how much we need to scale up the popup to match the recording control rect size.
         // Ignore subsequent moves.
@@ -32,22 +32,22 @@ public partial class RecordingControls : UserControl
         {
             // DataContext must already be a RecordingViewModel with RecordingAreaPoints set, or
             // this cast throws.
-            var parent = ((RecordingViewModel)DataContext).RecordingAreaPoints.Rect;
+            var recordingArea = ((RecordingViewModel)DataContext).RecordingAreaPoints.Rect;
             // The points are logical pixels but the popup size is raw pixels
-            ScaleUI.ConvertPointsToPixels(ref parent);
+            ScaleUI.ConvertPointsToPixels(ref recordingArea);
 
             // The control screen is the one the camera is recording. We need to compare against the popup display screen.
-            var control_screen_dpi = GetDpiFromRect(parent);
-            double control_screen_scale = control_screen_dpi.X / 96.0;
+            var controlScreenDpi = GetDpiFromRect(recordingArea);
+            double controlScreenScale = controlScreenDpi.X / 96.0;
 
             // The popup might be positioned on a different monitor.
-            var dpi = GetDpiFromVisual(DialogPopup);
-            var popup_screen_scale = dpi.X / 96.0;
+            var popupScreenDpi = GetDpiFromVisual(DialogPopup);
+            var popupScreenScale = popupScreenDpi.X / 96.0;
 
             // Scale the popup to match the control screen
-            var ratio = control_screen_scale / popup_screen_scale;
+            var ratio = controlScreenScale / popupScreenScale;
 
-            popupsize = new Size(popupsize.Width * ratio, popupsize.Height * ratio);
+            popupSize = new Size(popupSize.Width * ratio, popupSize.Height * ratio);
 
             _popupInitiallyPlaced = true;
         }
@@ -57,8 +57,8 @@ public partial class RecordingControls : UserControl
         var desiredOffset = new Point
         {
             // Center the popup over the target
-            X = (targetsize.Width - popupsize.Width) / 2.0,
-            Y = (targetsize.Height - popupsize.Height) / 2.0
+            X = (targetSize.Width - popupSize.Width) / 2.0,
+            Y = (targetSize.Height - popupSize.Height) / 2.0
         };
 
         return new CustomPopupPlacement[]

@@ -242,8 +242,7 @@ namespace RecorderUI.Utilities
 		public HudPositionInfo GetMinimizedPosition(Rect selectRect, Size sizeOfControl, Size sizeOfSecondaryControl = new Size(), bool reserveBottomRight = true)
 		{
 			// intersect the viewport bounds if there is overlap
-			var screenBounds = _screenRectanglesRetriever.GetScreensWorkingAreas()
-				.Select(r => new Rect(r.X, r.Y, r.Width, r.Height));
+			var screenBounds = _screenRectanglesRetriever.GetScreensWorkingAreas();
 			foreach (var screenBound in screenBounds)
 			{
 				if (screenBound.IntersectsWith(selectRect))
@@ -258,8 +257,6 @@ namespace RecorderUI.Utilities
 			var sizeOfControlInPixels = new Size(sizeOfControl.Width * dpiForRectangle, sizeOfControl.Height * dpiForRectangle);
 			var sizeOfSecondaryControlInPixels = new Size(sizeOfSecondaryControl.Width * dpiForRectangle, sizeOfSecondaryControl.Height * dpiForRectangle);
 
-			// This reassignment leaves sizeOfControl unchanged and is not read afterwards.
-			sizeOfControl = new Size(sizeOfControl.Width, sizeOfControl.Height);
 			// When reserveBottomRight is true, the primary hud takes the bottom-left corner,
 			// leaving bottom-right free.
 			var primaryPos = reserveBottomRight
@@ -357,10 +354,7 @@ namespace RecorderUI.Utilities
 			var screenBounds = _screenRectanglesRetriever.GetScreensWorkingAreas();
 			foreach (var screenBound in screenBounds)
 			{
-				var maxAreaScreenBounds = new Rect(screenBound.Left, screenBound.Top, screenBound.Right - screenBound.Left,
-					screenBound.Bottom - screenBound.Top);
-
-				var tempRect = maxAreaScreenBounds;
+				var tempRect = screenBound;
 				tempRect.Intersect(screenRegion);
 				// Strict <= keeps the earlier screen when areas are equal, and it also skips
 				// zero-area slivers along shared edges.
@@ -370,7 +364,7 @@ namespace RecorderUI.Utilities
 				}
 
 				area = tempRect.Width * tempRect.Height;
-				screenInfo.Bounds = maxAreaScreenBounds;
+				screenInfo.Bounds = screenBound;
 				screenInfo.ScreenIntersection = tempRect;
 			}
 
@@ -392,15 +386,15 @@ namespace RecorderUI.Utilities
 
 			//get the hud rect in pixels
 			var hudRectPixels = new Rect(
-				(int)(positionPixels.X),
-				(int)(positionPixels.Y),
+				(int)positionPixels.X,
+				(int)positionPixels.Y,
 				(int)(hud.ActualWidth * scalingFactor),
 				(int)(hud.ActualHeight * scalingFactor));
 
 			// If no monitor intersects, FirstOrDefault returns a default Rect, and its zero edges
 			// then decide both tests.
 			var monitorToPositionHud =
-				_screenRectanglesRetriever.GetScreensBounds().Where(bounds => bounds.IntersectsWith(hudRectPixels)).FirstOrDefault();
+				_screenRectanglesRetriever.GetScreensBounds().FirstOrDefault(bounds => bounds.IntersectsWith(hudRectPixels));
 
 			//if hud is above screen, place it at the bottom
 			if (hudRectPixels.Top < monitorToPositionHud.Top && !isFlipped)
@@ -412,7 +406,7 @@ namespace RecorderUI.Utilities
 				};
 
 			//if hud is below screen, place it at the top
-			if (hudRectPixels.Bottom > monitorToPositionHud.Bottom & isFlipped)
+			if (hudRectPixels.Bottom > monitorToPositionHud.Bottom && isFlipped)
 				return new HudPositionInfo
 				{
 					SecondaryHudPos = new Point(positionPixels.X,
