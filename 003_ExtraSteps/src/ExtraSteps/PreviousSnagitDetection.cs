@@ -70,7 +70,7 @@ namespace ExtraSteps
                 {
                     // A missing key gives null. A key without an UninstallString value is treated
                     // as not installed.
-                    if (key != null && key.GetValueNames().ToList().Contains("UninstallString"))
+                    if (key != null && key.GetValueNames().Contains("UninstallString"))
                     {
                         return true;
                     }

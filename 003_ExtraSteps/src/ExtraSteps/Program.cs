@@ -9,7 +9,7 @@ namespace ExtraSteps
     {
         static int Main(string[] args)
         {
-            // Conver the args into a Dictionary
+            // Convert the args into a Dictionary
             var argMap = new Dictionary<string, string>();
             args.ToList().ForEach(a =>
             {
