@@ -107,15 +107,13 @@ namespace OneDrive
 
         public override List<IOutputMenuItem> GetMenu()
         {
-            List<IOutputMenuItem> menu = new List<IOutputMenuItem>()
+            return new List<IOutputMenuItem>()
             {
                 new ButtonOutputMenuItem(PluginResources.OneDrive_UploadingWindowTitle),
                 new SeparatorOutputMenuItem(),
                 new ButtonOutputMenuItem(PluginResources.MenuTextAccount, ShowAccountForm),
                 new ButtonOutputMenuItem(PluginResources.MenuTextOptions, ShowOptions)
             };
-
-            return menu;
         }
 
         /// <summary>

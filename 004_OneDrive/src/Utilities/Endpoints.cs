@@ -15,8 +15,7 @@ namespace OneDrive.Utilities
         public const string ClientId = "YOUR_CLIENT_ID";
 
         /// <summary>
-        /// The redirect_uri must match the prefix that LoginWindow.OnNavigating watches for, or the
-        /// code is never captured.
+        /// LoginWindow.OnNavigating watches for this prefix and reads the code from its query.
         /// </summary>
         public const string RedirectUri = "https://localhost:44315/";
 

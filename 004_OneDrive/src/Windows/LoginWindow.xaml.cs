@@ -18,7 +18,7 @@ namespace OneDrive.Windows
 
         public LoginWindow()
         {
-            Title = $"{PluginResources.OneDrive_LoginWindowTitle}";
+            Title = PluginResources.OneDrive_LoginWindowTitle;
             InitializeComponent();
         }
 
@@ -49,13 +49,13 @@ namespace OneDrive.Windows
         void OnNavigating(object sender, NavigatingCancelEventArgs e)
         {
             string url = e.Uri.ToString();
-            // The comparison ignores case. It must match the redirect_uri in Endpoints.LoginUrl.
-            if (url.StartsWith("https://localhost:44315/", true, CultureInfo.InvariantCulture))
+            // The comparison ignores case.
+            if (url.StartsWith(Endpoints.RedirectUri, true, CultureInfo.InvariantCulture))
             {
                 // ParseQueryString is given the whole URL, so the first key includes the URL
                 // prefix. That is why the code is read under this combined key.
                 NameValueCollection q = HttpUtility.ParseQueryString(url);
-                AuthorizationCode = q["https://localhost:44315/?code"];
+                AuthorizationCode = q[Endpoints.RedirectUri + "?code"];
                 // Closing here stops the browser from loading the redirect target.
                 // AuthorizationCode stays null if the window is closed any other way.
                 Close();
