@@ -6,7 +6,7 @@ using ObsaDex.DependencyInjection.Properties;
 namespace ObsaDex.DependencyInjection.DryIoc
 {
     /// <summary>
-    /// Wraps <see href="https://bitbucket.org/dadhi/dryioc"> DryIoc </see> so that it can be used through our DependencyProvider interface.
+    /// Wraps <see href="https://bitbucket.org/dadhi/dryioc"> DryIoc </see> so that it can be used through our <see cref="IDependencyContainer"/> interface.
     /// </summary>
     public sealed class DryIocContainerAdapter : IDependencyContainer, IDisposable
     {
@@ -60,7 +60,7 @@ namespace ObsaDex.DependencyInjection.DryIoc
         }
 
         /// <summary>
-        /// Resolves and instance from the constructed container.      
+        /// Resolves an instance from the constructed container.      
         /// </summary>
         /// <typeparam name="T">Type</typeparam>
         /// <returns>The instance resolved</returns>
@@ -162,7 +162,7 @@ namespace ObsaDex.DependencyInjection.DryIoc
             {
                 if (disposing)
                 {
-                    _container?.Dispose();
+                    _container.Dispose();
                 }
 
                 disposedValue = true;
