@@ -92,7 +92,7 @@ namespace ObsaDex.CloudServices.Api.Apis.AssetService
 
             // Any character that char.IsUpper accepts, in any script, is rejected. Digits and
             // symbols pass.
-            if (createRequest.CollectionName.ToCharArray().Any(char.IsUpper))
+            if (createRequest.CollectionName.Any(char.IsUpper))
             {
                 throw new ArgumentException("The collection name must contain only lower-case characters");
             }

@@ -69,7 +69,7 @@ namespace ObsaDex.CloudServices.Api.Apis.AssetService
 
             // Same rule as asset collection names. Any upper-case character in any script is
             // refused before the request is sent.
-            if (createRequest.Name.ToCharArray().Any(char.IsUpper))
+            if (createRequest.Name.Any(char.IsUpper))
             {
                 throw new ArgumentException("The collection name must contain only lower-case characters");
             }
