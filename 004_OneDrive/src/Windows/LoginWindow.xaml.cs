@@ -54,8 +54,8 @@ namespace OneDrive.Windows
             {
                 // ParseQueryString is given the whole URL, so the first key includes the URL
                 // prefix. That is why the code is read under this combined key.
-                NameValueCollection q = HttpUtility.ParseQueryString(url);
-                AuthorizationCode = q[Endpoints.RedirectUri + "?code"];
+                NameValueCollection query = HttpUtility.ParseQueryString(url);
+                AuthorizationCode = query[Endpoints.RedirectUri + "?code"];
                 // Closing here stops the browser from loading the redirect target.
                 // AuthorizationCode stays null if the window is closed any other way.
                 Close();
