@@ -27,8 +27,8 @@ public class PositionHelper
         var size = new Size(selection.Width * scale, selection.Height * scale);
 
         // Uniform scale
-        var height = size.Width * (aspectRatio.Height / aspectRatio.Width);
-        var width = size.Height * (aspectRatio.Width / aspectRatio.Height);
+        var height = size.Width * ((float)aspectRatio.Height / (float)aspectRatio.Width);
+        var width = size.Height * ((float)aspectRatio.Width / (float)aspectRatio.Height);
 
         height = Math.Min(height, size.Height);
         width = Math.Min(width, size.Width);
